@@ -1,0 +1,11 @@
+using codAccKindNameT.Domain;
+using codAccKindNameT.Domain.DTOs;
+using Core;
+
+namespace codAccKindNameT.Interface.Service
+{
+    public interface IcodAccKindNameService
+    {       
+        int DeleteDataByKeys(string paccKind);
+    }
+}
