@@ -6,10 +6,10 @@ namespace codAccKindNameT.Interface.AutoMapperProfile
 {
     public class codAccKindNameProfile : Profile
     {
-        protected override void Configure()
+        public codAccKindNameProfile()
         {
-            Mapper.CreateMap<codAccKindName, codAccKindNameDTO>(); 
-            Mapper.CreateMap<codAccKindNameDTO, codAccKindName>(); 
+            CreateMap<codAccKindName, codAccKindNameDTO>(); 
+            CreateMap<codAccKindNameDTO, codAccKindName>(); 
         }
     }
 }

@@ -4,11 +4,12 @@ using System.Data.Common;
 using Core.Repository;
 using codAccKindNameT.Domain;
 using codAccKindNameT.Interface;
+using codAccKindNameT.Interface.Repository;
 using MyLibrary;
 
 namespace codAccKindNameT.Repository
 {
-    public class codAccKindNameRepository : GenericADORepository<codAccKindName>, IDisposable
+    public class codAccKindNameRepository : GenericADORepository<codAccKindName>, IcodAccKindNameRepository, IDisposable
     {
 
         #region Constructor
