@@ -75,6 +75,11 @@ namespace codAccKindNameT.Tests
             var kind = _service.SelectDataByKeys("2").Single();
             Assert.Equal(("Debts", "Y", new DateTime(2026, 6, 30)), (kind.accKindName, kind.ackStopFlag, kind.ackStopDate.Value));
             Assert.Equal("kind 1", _service.SelectDataByKeys("1").Single().accKindName);
+
+            Assert.Equal(1, _service.EditData(new codAccKindNameDTO { accKind = "3", accKindName = "Equity" }, "2"));
+            Assert.Equal(new[] { "1", "3" }, _service.SelectAllData().Select(x => x.accKind));
+            Assert.ThrowsAny<DbException>(() => _service.EditData(new codAccKindNameDTO { accKind = "1", accKindName = "Equity" }, "3"));
+            Assert.Equal("kind 1", _service.SelectDataByKeys("1").Single().accKindName);
         }
 
         [Fact]

@@ -138,7 +138,7 @@ namespace codAccKindNameT.Service
                         #region 修改资料
 
                         //修改会计科目类型主档资料
-                        result += this._codAccKindNameRepository.UpdateData(codAccKindNameOld);
+                        result += this._codAccKindNameRepository.UpdateData(codAccKindNameOld, new codAccKindName { accKind = paccKindOld });
 
                         #endregion
 

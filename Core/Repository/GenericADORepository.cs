@@ -68,11 +68,11 @@ namespace Core.Repository
         }
 
         /// <summary>
-        /// 修改一筆資料，傳回修改筆數
+        /// 依修改前的键(Keys)修改一筆資料，傳回修改筆數；pDataModelOld 的屬性為參數 @屬性名稱Old
         /// </summary>
-        public int UpdateData(T pDataModel)
+        public int UpdateData(T pDataModel, T pDataModelOld)
         {
-            return Execute(UpdateSQL("", ""), pDataModel);
+            return Execute(UpdateSQL("", ""), pDataModel, pDataModelOld);
         }
 
         /// <summary>
@@ -93,19 +93,19 @@ namespace Core.Repository
         #region private Function
 
         /// <summary>
-        /// 建立命令，param 的每個屬性為一個參數 @屬性名稱
+        /// 建立命令，param 的每個屬性為一個參數 @屬性名稱，paramOld 的為 @屬性名稱Old
         /// </summary>
-        private DbCommand CreateCommand(string pSQL, object pParam)
+        private DbCommand CreateCommand(string pSQL, object pParam, object pParamOld)
         {
             var command = _connection.CreateCommand();
             command.CommandText = pSQL;
-            if (pParam != null)
+            foreach (var (param, suffix) in new[] { (pParam, ""), (pParamOld, "Old") })
             {
-                foreach (var property in pParam.GetType().GetProperties())
+                foreach (var property in param?.GetType().GetProperties() ?? new System.Reflection.PropertyInfo[0])
                 {
                     var parameter = command.CreateParameter();
-                    parameter.ParameterName = "@" + property.Name;
-                    parameter.Value = property.GetValue(pParam) ?? DBNull.Value;
+                    parameter.ParameterName = "@" + property.Name + suffix;
+                    parameter.Value = property.GetValue(param) ?? DBNull.Value;
                     command.Parameters.Add(parameter);
                 }
             }
@@ -115,12 +115,12 @@ namespace Core.Repository
         /// <summary>
         /// 執行命令，傳回異動筆數
         /// </summary>
-        private int Execute(string pSQL, object pParam)
+        private int Execute(string pSQL, object pParam, object pParamOld = null)
         {
             _connection.Open();
             try
             {
-                using (var command = CreateCommand(pSQL, pParam))
+                using (var command = CreateCommand(pSQL, pParam, pParamOld))
                 {
                     return command.ExecuteNonQuery();
                 }
@@ -140,7 +140,7 @@ namespace Core.Repository
             _connection.Open();
             try
             {
-                using (var command = CreateCommand(pSQL, pParam))
+                using (var command = CreateCommand(pSQL, pParam, null))
                 using (var reader = command.ExecuteReader())
                 {
                     while (reader.Read())

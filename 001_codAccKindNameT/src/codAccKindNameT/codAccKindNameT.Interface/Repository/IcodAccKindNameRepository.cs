@@ -21,9 +21,9 @@ namespace codAccKindNameT.Interface.Repository
         int InsertData(codAccKindName pDataModel);
 
         /// <summary>
-        /// 修改一筆資料，傳回修改筆數
+        /// 依修改前的键(Keys)修改一筆資料，傳回修改筆數
         /// </summary>
-        int UpdateData(codAccKindName pDataModel);
+        int UpdateData(codAccKindName pDataModel, codAccKindName pDataModelOld);
 
         /// <summary>
         /// 刪除一筆資料，傳回刪除筆數

@@ -93,7 +93,7 @@ ackStopDate = @ackStopDate
 
     FROM codAccKindName A
     WHERE 1 = 1
-	AND (A.accKind = @accKind OR @accKind IS NULL)
+	AND (A.accKind = @accKindOld OR @accKindOld IS NULL)
 
 ";
             return sql.UpdateSqlExtension(pSET, pWHERE);            
