@@ -41,8 +41,6 @@ namespace codAccKindNameT.Service
             //開啟交易(Transactions)
             using (var txScope = new TransactionScope())
             {
-                var currentTransaction = System.Transactions.Transaction.Current;
-
                 int result = 0;
                 try
                 {
